@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// Rotates the compass dial around local Z to follow the player's yaw.
+/// </summary>
+public class CompassLogic : MonoBehaviour
+{
+    [Header("Setup")]
+    [SerializeField] private Transform _playerTransform;
+
+    private Vector3 _newRotation = Vector3.zero;
+
+    void Update()
+    {
+        if (PauseManager.isPaused)
+            return;
+
+        if (_playerTransform == null)
+        {
+            Debug.Log("No player reference for the compass");
+            return;
+        }
+
+        // The 90 degree offset aligns the dial art with world axes. For a yaw of 0 the dial sits
+        // at 90 degrees.
+        float newAngle = (_playerTransform.eulerAngles.y + 90);
+
+        _newRotation.z = newAngle;
+        this.transform.localRotation = Quaternion.Euler(_newRotation);
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class KeypadInteractable : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
