@@ -69,10 +69,10 @@ public class BackgroundMusicManager : MonoBehaviour
     /// Only one fade runs at a time; a new call starts from whatever volumes the interrupted fade
     /// reached.
     /// </summary>
-    public void FadeToMix(float v1, float v2, float v3, float v4, float duration)
+    public void FadeToMix(float pauseTime, float woodsMusicTime, float institutionMusicTime, float pauseMenuMusicTime, float transitionDuration)
     {
         if (_fadeCoroutine != null) StopCoroutine(_fadeCoroutine);
-        _fadeCoroutine = StartCoroutine(FadeRoutine(v1, v2, v3, v4, duration));
+        _fadeCoroutine = StartCoroutine(FadeRoutine(pauseTime, woodsMusicTime, institutionMusicTime, pauseMenuMusicTime, transitionDuration));
     }
 
     /// <summary>

@@ -55,13 +55,14 @@ public class PlayerController : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.E))
         {
             RaycastHit hit;
-            // The E raycast from the screen centre is only stored in didHit, which nothing reads.
+            // The E raycast from the screen centre uses the interactable it hits within reach.
             bool didHit = Physics.Raycast(
                 Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0)),
                 out hit,
                 distanceToTrigger,
                 interactableLayer
             );
+            if (didHit) hit.collider.GetComponent<Interactable>()?.Interact();
         }
     }
 
