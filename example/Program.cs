@@ -17,17 +17,6 @@ KeypadManager keypad = null;
 DoorController door = null;
 PauseManager pause = null;
 
-// Builds an object inactive, lets setup add its components and fields, then activates it.
-GameObject Build(string name, Vector3 position, Action<GameObject> setup = null)
-{
-    var go = new GameObject(name);
-    go.SetActive(false);
-    go.transform.position = position;
-    setup?.Invoke(go);
-    go.SetActive(true);
-    return go;
-}
-
 AudioSource Audio(GameObject go, float seconds)
 {
     AudioSource source = go.AddComponent<AudioSource>();
@@ -37,7 +26,7 @@ AudioSource Audio(GameObject go, float seconds)
 
 void BuildMainMenu()
 {
-    Build("Background Music", Vector3.zero, go =>
+    Engine.Build("Background Music", Vector3.zero, go =>
     {
         var music = go.AddComponent<BackgroundMusicManager>();
         music.source1 = Audio(go, 60f);
@@ -45,10 +34,11 @@ void BuildMainMenu()
         music.source3 = Audio(go, 60f);
         music.source4 = Audio(go, 60f);
     });
-    GameObject continueButton = Build("Continue Button", Vector3.zero, go => go.AddComponent<Button>());
-    GameObject panel = Build("Main Menu Panel", Vector3.zero);
-    GameObject precaution = Build("Precaution Screen", Vector3.zero, go => go.SetActive(false));
-    Build("Main Menu", Vector3.zero, go =>
+    GameObject continueButton = Engine.Build("Continue Button", Vector3.zero, go => go.AddComponent<Button>());
+    GameObject panel = Engine.Build("Main Menu Panel", Vector3.zero);
+    GameObject precaution = Engine.Build("Precaution Screen", Vector3.zero);
+    precaution.SetActive(false);
+    Engine.Build("Main Menu", Vector3.zero, go =>
     {
         menu = go.AddComponent<MainMenu>();
         menu.continueButton = continueButton.GetComponent<Button>();
@@ -60,9 +50,9 @@ void BuildMainMenu()
 
 void BuildLevel()
 {
-    Build("Floor", new Vector3(0f, -0.5f, 0f), go => go.AddComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f));
-    GameObject cameraRoot = Build("PlayerCameraRoot", new Vector3(0f, 1.6f, 0f));
-    player = Build("Player", Vector3.zero, go =>
+    Engine.Build("Floor", new Vector3(0f, -0.5f, 0f), go => go.AddComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f));
+    GameObject cameraRoot = Engine.Build("PlayerCameraRoot", new Vector3(0f, 1.6f, 0f));
+    player = Engine.Build("Player", Vector3.zero, go =>
     {
         go.tag = "Player";
         go.layer = LayerMask.NameToLayer("Player");
@@ -76,32 +66,32 @@ void BuildLevel()
         go.AddComponent<PlayerRespawn>();
         cameraRoot.transform.SetParent(go.transform);
     });
-    Camera view = Build("Main Camera", new Vector3(0f, 1.6f, 0f), go =>
+    Camera view = Engine.Build("Main Camera", new Vector3(0f, 1.6f, 0f), go =>
     {
         go.tag = "MainCamera";
         go.AddComponent<Camera>();
         go.transform.SetParent(cameraRoot.transform);
     }).GetComponent<Camera>();
 
-    GameObject pauseMenu = Build("Pause Menu", Vector3.zero);
-    GameObject pauseSystem = Build("Pause System", Vector3.zero, go =>
+    GameObject pauseMenu = Engine.Build("Pause Menu", Vector3.zero);
+    GameObject pauseSystem = Engine.Build("Pause System", Vector3.zero, go =>
     {
         pause = go.AddComponent<PauseManager>();
         pause.pauseMenuUI = pauseMenu;
         Engine.Set(pause, "playerRespawnScript", player.GetComponent<PlayerRespawn>());
         Engine.Set(pause, "playerInput", player.GetComponent<PlayerInput>());
     });
-    Build("Level Initializer", Vector3.zero, go =>
+    Engine.Build("Level Initializer", Vector3.zero, go =>
     {
         var initializer = go.AddComponent<LevelInitializer>();
         initializer.player = player;
         Engine.Set(initializer, "thisSceneName", LevelScene);
     });
-    Build("Intro", Vector3.zero, go =>
+    Engine.Build("Intro", Vector3.zero, go =>
     {
         intro = go.AddComponent<IntroManager>();
-        intro.storyPanel = Build("Story Panel", Vector3.zero);
-        intro.namePanel = Build("Name Panel", Vector3.zero);
+        intro.storyPanel = Engine.Build("Story Panel", Vector3.zero);
+        intro.namePanel = Engine.Build("Name Panel", Vector3.zero);
         intro.fadeImage = go.AddComponent<Image>();
         intro.animator = player.GetComponent<Animator>();
         intro.playerController = player.GetComponent<FirstPersonController>();
@@ -111,13 +101,13 @@ void BuildLevel()
         intro.sirenAudio = Audio(go, 8f);
     });
 
-    door = Build("Escape Door", new Vector3(0f, 1f, 9f), go =>
+    door = Engine.Build("Escape Door", new Vector3(0f, 1f, 9f), go =>
     {
         go.AddComponent<Animator>();
         go.AddComponent<BoxCollider>().isTrigger = true;
         go.AddComponent<DoorController>();
     }).GetComponent<DoorController>();
-    Build("Keypad", new Vector3(1f, 1.5f, 8f), go =>
+    Engine.Build("Keypad", new Vector3(1f, 1.5f, 8f), go =>
     {
         keypad = go.AddComponent<KeypadManager>();
         Engine.Set(keypad, "correctCode", "729");

@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>Triggers that reveal things, small effects and the wall cycle config (jobs 25, 26, 29 to 33).</summary>
 public class EffectsTests : GameTest
 {
-    private static GameObject Area(Action<GameObject> setup) => Build("Area", new Vector3(0f, 0f, 5f), go =>
+    private static GameObject Area(Action<GameObject> setup) => Engine.Build("Area", new Vector3(0f, 0f, 5f), go =>
     {
         Box(go, new Vector3(2f, 2f, 2f), true);
         setup(go);
@@ -14,7 +14,7 @@ public class EffectsTests : GameTest
     [Fact]
     public void MapIconsAppearWhenThePlayerEnters()
     {
-        GameObject icon = Build("Icon", Vector3.zero);
+        GameObject icon = Engine.Build("Icon", Vector3.zero);
         icon.SetActive(false);
         MapIconModifier map = null;
         Area(go => map = Add<MapIconModifier>(go, "posterIcons", new[] { icon }));
@@ -29,10 +29,10 @@ public class EffectsTests : GameTest
     [Fact]
     public void OnlyThePlayerActivatesTheObject()
     {
-        GameObject door = Build("Hidden Door", Vector3.zero);
+        GameObject door = Engine.Build("Hidden Door", Vector3.zero);
         door.SetActive(false);
         Area(go => Add<ActivateObject>(go, "objectToActivate", door));
-        GameObject crate = Build("Crate", Vector3.zero, go => go.AddComponent<BoxCollider>());
+        GameObject crate = Engine.Build("Crate", Vector3.zero, go => go.AddComponent<BoxCollider>());
         GameObject player = Player(new Vector3(10f, 0f, 0f));
 
         crate.transform.position = new Vector3(0f, 0f, 5f);
@@ -47,7 +47,7 @@ public class EffectsTests : GameTest
     [Fact]
     public void APlatformSwingsForwardAndBackByItsTwoDistances()
     {
-        GameObject platform = Build("Platform", Vector3.zero, go =>
+        GameObject platform = Engine.Build("Platform", Vector3.zero, go =>
         {
             go.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
             go.AddComponent<BackAndForth>();
@@ -62,9 +62,9 @@ public class EffectsTests : GameTest
     [Fact]
     public void AMenuButtonSwapsToItsHoverFrame()
     {
-        GameObject normal = Build("Frame", Vector3.zero), hover = Build("Hover Frame", Vector3.zero);
+        GameObject normal = Engine.Build("Frame", Vector3.zero), hover = Engine.Build("Hover Frame", Vector3.zero);
         ButtonHoverSwap button = null;
-        Build("Button", Vector3.zero, go => button = Add<ButtonHoverSwap>(go, "defaultFrame", normal, "hoverFrame", hover));
+        Engine.Build("Button", Vector3.zero, go => button = Add<ButtonHoverSwap>(go, "defaultFrame", normal, "hoverFrame", hover));
         Engine.Step();
         Assert.False(hover.activeSelf);
 
@@ -102,7 +102,7 @@ public class EffectsTests : GameTest
     public void EachObjectGetsItsOwnTiling()
     {
         Renderer renderer = null;
-        Build("Tile", Vector3.zero, go =>
+        Engine.Build("Tile", Vector3.zero, go =>
         {
             renderer = go.AddComponent<Renderer>();
             Add<IndividualTiling>(go, "tiling", new Vector2(2f, 3f), "offset", new Vector2(0.5f, 0.25f));

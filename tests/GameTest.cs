@@ -17,17 +17,6 @@ public abstract class GameTest
         PauseManager.isPaused = false;
     }
 
-    /// <summary>Builds an object inactive, lets setup add components and set fields, then activates it.</summary>
-    protected static GameObject Build(string name, Vector3 position, Action<GameObject> setup = null)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        go.transform.position = position;
-        setup?.Invoke(go);
-        go.SetActive(true);
-        return go;
-    }
-
     /// <summary>Adds a component and sets its fields from name and value pairs.</summary>
     protected static T Add<T>(GameObject go, params object[] fields) where T : Component
     {
@@ -44,7 +33,7 @@ public abstract class GameTest
         return box;
     }
 
-    protected static GameObject Player(Vector3 position, Action<GameObject> setup = null) => Build("Player", position, go =>
+    protected static GameObject Player(Vector3 position, Action<GameObject> setup = null) => Engine.Build("Player", position, go =>
     {
         go.tag = "Player";
         go.layer = LayerMask.NameToLayer("Player");

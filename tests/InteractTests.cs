@@ -7,7 +7,7 @@ public class InteractTests : GameTest
 {
     private const int InteractableLayer = 9;
 
-    private static GameObject RigidbodyPlayer(Vector3 position, params object[] fields) => Build("Player", position, go =>
+    private static GameObject RigidbodyPlayer(Vector3 position, params object[] fields) => Engine.Build("Player", position, go =>
     {
         go.tag = "Player";
         go.AddComponent<Rigidbody>();
@@ -26,14 +26,14 @@ public class InteractTests : GameTest
     public void PressingEUsesTheToggleWithinReach()
     {
         int uses = 0, firstUses = 0;
-        GameObject lamp = Build("Lamp", Vector3.zero);
-        GameObject toggle = Build("Switch", new Vector3(0f, 1f, 2f), go =>
+        GameObject lamp = Engine.Build("Lamp", Vector3.zero);
+        GameObject toggle = Engine.Build("Switch", new Vector3(0f, 1f, 2f), go =>
         {
             go.layer = InteractableLayer;
             go.AddComponent<BoxCollider>();
             Add<ToggleObject>(go, "targets", new[] { lamp }, "onInteract", Counter(() => uses++), "onFirstInteract", Counter(() => firstUses++));
         });
-        Build("Camera", new Vector3(0f, 1f, 0f), go => { go.tag = "MainCamera"; go.AddComponent<Camera>(); });
+        Engine.Build("Camera", new Vector3(0f, 1f, 0f), go => { go.tag = "MainCamera"; go.AddComponent<Camera>(); });
         RigidbodyPlayer(new Vector3(0f, 1f, 0f), "interactableLayer", (LayerMask)(1 << InteractableLayer));
         Engine.Step();
 
@@ -53,10 +53,10 @@ public class InteractTests : GameTest
     [Fact]
     public void AToggleFlipsItsTargetsAndRevertsAfterTheDelay()
     {
-        GameObject on = Build("On", Vector3.zero), off = Build("Off", Vector3.zero);
+        GameObject on = Engine.Build("On", Vector3.zero), off = Engine.Build("Off", Vector3.zero);
         off.SetActive(false);
         ToggleObject toggle = null;
-        Build("Switch", Vector3.zero, go => toggle = Add<ToggleObject>(go, "anim", go.AddComponent<Animator>(),
+        Engine.Build("Switch", Vector3.zero, go => toggle = Add<ToggleObject>(go, "anim", go.AddComponent<Animator>(),
             "targets", new[] { on, off }, "autoRevert", true, "revertDelay", 2f));
         Animator anim = toggle.GetComponent<Animator>();
 
@@ -76,11 +76,11 @@ public class InteractTests : GameTest
     public void ATriggerSwitchTurnsLasersAndSwapsPhasableLayers()
     {
         int phasable = LayerMask.NameToLayer("Phasable"), unphasable = LayerMask.NameToLayer("Unphasable");
-        GameObject laser = Build("Laser", Vector3.zero, go => go.tag = "Laser");
-        GameObject wall = Build("Wall", Vector3.zero, go => go.layer = phasable);
-        GameObject part = Build("Wall Part", Vector3.zero, go => { go.layer = phasable; go.transform.SetParent(wall.transform); });
+        GameObject laser = Engine.Build("Laser", Vector3.zero, go => go.tag = "Laser");
+        GameObject wall = Engine.Build("Wall", Vector3.zero, go => go.layer = phasable);
+        GameObject part = Engine.Build("Wall Part", Vector3.zero, go => { go.layer = phasable; go.transform.SetParent(wall.transform); });
         TriggerSwitchInteractable lever = null;
-        Build("Lever", Vector3.zero, go => lever = Add<TriggerSwitchInteractable>(go, "targets", new[] { laser, wall }));
+        Engine.Build("Lever", Vector3.zero, go => lever = Add<TriggerSwitchInteractable>(go, "targets", new[] { laser, wall }));
 
         lever.Interact();
         Assert.False(laser.activeSelf);

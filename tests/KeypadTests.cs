@@ -11,15 +11,15 @@ public class KeypadTests : GameTest
 
     private KeypadManager Keypad()
     {
-        Build("Door", new Vector3(0f, 0f, 5f), go =>
+        Engine.Build("Door", new Vector3(0f, 0f, 5f), go =>
         {
             go.AddComponent<Animator>();
             Box(go, new Vector3(2f, 2f, 2f), true);
             door = Add<DoorController>(go);
         });
-        view = Build("Camera", new Vector3(0f, 0f, -5f), go => go.AddComponent<Camera>()).GetComponent<Camera>();
+        view = Engine.Build("Camera", new Vector3(0f, 0f, -5f), go => go.AddComponent<Camera>()).GetComponent<Camera>();
         KeypadManager keypad = null;
-        Build("Keypad", Vector3.zero, go => keypad = Add<KeypadManager>(go, "correctCode", "729", "lengthOfCorrectCode", 3,
+        Engine.Build("Keypad", Vector3.zero, go => keypad = Add<KeypadManager>(go, "correctCode", "729", "lengthOfCorrectCode", 3,
             "displayText", display = go.AddComponent<TextMeshPro>(), "escapeDoor", door, "playerCamera", view));
         Engine.Step();
         return keypad;

@@ -13,9 +13,9 @@ public class LevelTests : GameTest
 
     private PauseManager Pause(GameObject player)
     {
-        pauseMenu = Build("Pause Menu", Vector3.zero);
+        pauseMenu = Engine.Build("Pause Menu", Vector3.zero);
         PauseManager pause = null;
-        Build("Pause System", Vector3.zero, go => pause = Add<PauseManager>(go, "pauseMenuUI", pauseMenu,
+        Engine.Build("Pause System", Vector3.zero, go => pause = Add<PauseManager>(go, "pauseMenuUI", pauseMenu,
             "playerRespawnScript", player.GetComponent<PlayerRespawn>(), "playerInput", player.GetComponent<PlayerInput>()));
         return pause;
     }
@@ -25,7 +25,7 @@ public class LevelTests : GameTest
     {
         GameObject player = Player(Vector3.zero, go => go.AddComponent<PlayerInput>());
         Pause(player);
-        GameObject dial = Build("Compass", Vector3.zero, go => Add<CompassLogic>(go, "_playerTransform", player.transform));
+        GameObject dial = Engine.Build("Compass", Vector3.zero, go => Add<CompassLogic>(go, "_playerTransform", player.transform));
         Engine.Step();
         Assert.False(pauseMenu.activeSelf);
 
@@ -90,14 +90,14 @@ public class LevelTests : GameTest
     private EndManager End(GameObject player, GameObject bed)
     {
         EndManager end = null;
-        Build("End Manager", Vector3.zero, go => end = Add<EndManager>(go, "fadeImage", go.AddComponent<Image>(),
-            "gameOverPanel", Build("Game Over", Vector3.zero), "pauseSystem", Build("Pause System", Vector3.zero),
+        Engine.Build("End Manager", Vector3.zero, go => end = Add<EndManager>(go, "fadeImage", go.AddComponent<Image>(),
+            "gameOverPanel", Engine.Build("Game Over", Vector3.zero), "pauseSystem", Engine.Build("Pause System", Vector3.zero),
             "playerController", player.GetComponent<FirstPersonController>(), "animator", player.GetComponent<Animator>(),
             "bedPosition", bed.transform, "menuSceneName", "Main Menu", "footstepsAudio", go.AddComponent<AudioSource>(),
             "doorCloseAudio", go.AddComponent<AudioSource>(), "thudAudio", go.AddComponent<AudioSource>(),
             "buzzingAudio", go.AddComponent<AudioSource>(), "heartbeatAudio", go.AddComponent<AudioSource>()));
         end.gameOverPanel.SetActive(false);
-        Build("End Trigger", new Vector3(0f, 0f, 5f), go =>
+        Engine.Build("End Trigger", new Vector3(0f, 0f, 5f), go =>
         {
             Box(go, new Vector3(2f, 2f, 2f), true);
             Add<EndTrigger>(go, "endManager", end);
@@ -118,7 +118,7 @@ public class LevelTests : GameTest
         MenuTests.Music();
         PlayerPrefs.SetInt("HasSaveData", 1);
         GameObject player = EndPlayer();
-        GameObject bed = Build("Bed", new Vector3(10f, 0f, 10f));
+        GameObject bed = Engine.Build("Bed", new Vector3(10f, 0f, 10f));
         EndManager end = End(player, bed);
         Cursor.lockState = CursorLockMode.Locked;
         Engine.Step();
@@ -146,7 +146,7 @@ public class LevelTests : GameTest
     {
         MenuTests.Music();
         GameObject player = EndPlayer();
-        EndManager end = End(player, Build("Bed", Vector3.zero));
+        EndManager end = End(player, Engine.Build("Bed", Vector3.zero));
         Engine.Step();
 
         player.transform.position = new Vector3(0f, 0f, 5f);
@@ -165,7 +165,7 @@ public class LevelTests : GameTest
     {
         TextMeshProUGUI text = null;
         CanvasGroup group = null;
-        GameObject prompt = Build("Tutorial", new Vector3(0f, 0f, 5f), go =>
+        GameObject prompt = Engine.Build("Tutorial", new Vector3(0f, 0f, 5f), go =>
         {
             Box(go, new Vector3(2f, 2f, 2f), true);
             Add<TutorialPrompt>(go, "promptText", text = go.AddComponent<TextMeshProUGUI>(), "uiCanvasGroup", group = go.AddComponent<CanvasGroup>());
@@ -200,7 +200,7 @@ public class LevelTests : GameTest
     public void TheTransitionFadesToBlackThenLoadsTheNextScene()
     {
         Image fade = null;
-        Build("Transition", new Vector3(0f, 0f, 5f), go =>
+        Engine.Build("Transition", new Vector3(0f, 0f, 5f), go =>
         {
             Box(go, new Vector3(2f, 2f, 2f), true);
             fade = go.AddComponent<Image>();

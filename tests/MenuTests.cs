@@ -12,12 +12,12 @@ public class MenuTests : GameTest
 
     private MainMenu Menu()
     {
-        continueButton = Build("Continue", Vector3.zero, go => go.AddComponent<Button>());
-        panel = Build("Main Menu Panel", Vector3.zero);
-        precaution = Build("Precaution Screen", Vector3.zero);
+        continueButton = Engine.Build("Continue", Vector3.zero, go => go.AddComponent<Button>());
+        panel = Engine.Build("Main Menu Panel", Vector3.zero);
+        precaution = Engine.Build("Precaution Screen", Vector3.zero);
         precaution.SetActive(false);
         MainMenu menu = null;
-        Build("Menu", Vector3.zero, go => menu = Add<MainMenu>(go, "continueButton", continueButton.GetComponent<Button>(),
+        Engine.Build("Menu", Vector3.zero, go => menu = Add<MainMenu>(go, "continueButton", continueButton.GetComponent<Button>(),
             "mainMenu", panel, "precautionScreen", precaution, "startSceneName", "Level"));
         return menu;
     }
@@ -25,7 +25,7 @@ public class MenuTests : GameTest
     internal static BackgroundMusicManager Music()
     {
         BackgroundMusicManager music = null;
-        Build("Music", Vector3.zero, go => music = Add<BackgroundMusicManager>(go, "source1", go.AddComponent<AudioSource>(),
+        Engine.Build("Music", Vector3.zero, go => music = Add<BackgroundMusicManager>(go, "source1", go.AddComponent<AudioSource>(),
             "source2", go.AddComponent<AudioSource>(), "source3", go.AddComponent<AudioSource>(), "source4", go.AddComponent<AudioSource>()));
         return music;
     }
@@ -33,17 +33,17 @@ public class MenuTests : GameTest
     internal static IntroManager Intro()
     {
         IntroManager intro = null;
-        GameObject player = Build("Player", Vector3.zero, go =>
+        GameObject player = Engine.Build("Player", Vector3.zero, go =>
         {
             go.AddComponent<CharacterController>();
             go.AddComponent<StarterAssetsInputs>();
             go.AddComponent<FirstPersonController>();
             go.AddComponent<Animator>();
         });
-        Build("Intro", Vector3.zero, go => intro = Add<IntroManager>(go,
-            "storyPanel", Build("Story", Vector3.zero), "namePanel", Build("Name", Vector3.zero),
+        Engine.Build("Intro", Vector3.zero, go => intro = Add<IntroManager>(go,
+            "storyPanel", Engine.Build("Story", Vector3.zero), "namePanel", Engine.Build("Name", Vector3.zero),
             "fadeImage", go.AddComponent<Image>(), "animator", player.GetComponent<Animator>(),
-            "playerController", player.GetComponent<FirstPersonController>(), "pauseSystem", Build("Pause System", Vector3.zero),
+            "playerController", player.GetComponent<FirstPersonController>(), "pauseSystem", Engine.Build("Pause System", Vector3.zero),
             "footstepsAudio", Clip(go, 2), "doorCloseAudio", Clip(go, 1), "sirenAudio", go.AddComponent<AudioSource>()));
         return intro;
     }
@@ -173,7 +173,7 @@ public class MenuTests : GameTest
         PlayerPrefs.SetFloat("PlayerX", 3f);
         PlayerPrefs.SetFloat("PlayerZ", 7f);
         GameObject player = Player(new Vector3(1f, 0f, 0f), go => go.AddComponent<PlayerRespawn>());
-        Build("Level Initializer", Vector3.zero, go => Add<LevelInitializer>(go, "player", player, "thisSceneName", "Level"));
+        Engine.Build("Level Initializer", Vector3.zero, go => Add<LevelInitializer>(go, "player", player, "thisSceneName", "Level"));
         Engine.Step();
         Assert.Equal(new Vector3(3f, 0f, 7f), player.transform.position);
 
@@ -190,7 +190,7 @@ public class MenuTests : GameTest
         PlayerPrefs.SetString("SavedScene", "Woods");
         PlayerPrefs.SetFloat("PlayerX", 3f);
         GameObject player = Player(new Vector3(1f, 0f, 0f), go => go.AddComponent<PlayerRespawn>());
-        Build("Level Initializer", Vector3.zero, go => Add<LevelInitializer>(go, "player", player, "thisSceneName", "Level"));
+        Engine.Build("Level Initializer", Vector3.zero, go => Add<LevelInitializer>(go, "player", player, "thisSceneName", "Level"));
         Engine.Step();
 
         Assert.Equal(new Vector3(1f, 0f, 0f), player.transform.position);

@@ -20,7 +20,7 @@ public class PhasingTests : GameTest
         int player = LayerMask.NameToLayer("Player"), phasable = LayerMask.NameToLayer("Phasable");
         Phaser phaser = PhasingPlayer(Vector3.zero).GetComponent<Phaser>();
         PlayerController body = null;
-        Build("Rigidbody Player", new Vector3(5f, 0f, 0f), go =>
+        Engine.Build("Rigidbody Player", new Vector3(5f, 0f, 0f), go =>
         {
             go.AddComponent<Rigidbody>();
             body = Add<PlayerController>(go, "phasingFeature", ScriptableObject.CreateInstance<ScriptableRendererFeature>());
@@ -46,10 +46,10 @@ public class PhasingTests : GameTest
     private DirectionalWallScript Wall(DirectionalWallScript.PhaseDirection side)
     {
         DirectionalWallScript wall = null;
-        Build("Wall", Vector3.zero, go =>
+        Engine.Build("Wall", Vector3.zero, go =>
         {
             Box(go, new Vector3(4f, 2f, 4f), true);
-            GameObject mesh = Build("Mesh", Vector3.zero);
+            GameObject mesh = Engine.Build("Mesh", Vector3.zero);
             mesh.transform.SetParent(go.transform);
             solid = Box(mesh, new Vector3(4f, 0.5f, 4f));
             wall = Add<DirectionalWallScript>(go, "allowedSide", side, "wallLayer", 10, "solidMeshCollider", solid);
@@ -114,7 +114,7 @@ public class PhasingTests : GameTest
     public void TheFilterTintsTheMaskWhileAPhasingPlayerIsInside()
     {
         int mask = Shader.PropertyToID("_ChannelMask");
-        Build("Filter", Vector3.zero, go =>
+        Engine.Build("Filter", Vector3.zero, go =>
         {
             Box(go, new Vector3(4f, 4f, 4f), true);
             Add<ColorChannelFilter>(go, "maskColor", Color.red);

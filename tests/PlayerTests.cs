@@ -6,7 +6,7 @@ using Xunit;
 public class PlayerTests : GameTest
 {
     private static GameObject Slab(string name, float y) =>
-        Build(name, new Vector3(0f, y, 0f), go => Box(go, new Vector3(20f, 1f, 20f)));
+        Engine.Build(name, new Vector3(0f, y, 0f), go => Box(go, new Vector3(20f, 1f, 20f)));
 
     [Fact]
     public void TheLaserSpansFloorToCeilingAndRespawnsThePlayer()
@@ -14,9 +14,9 @@ public class PlayerTests : GameTest
         Slab("Floor", -0.5f);
         Slab("Ceiling", 5.5f);
         GameObject beam = null;
-        Build("Laser", new Vector3(0f, 2f, 0f), go =>
+        Engine.Build("Laser", new Vector3(0f, 2f, 0f), go =>
         {
-            beam = Build("Beam", Vector3.zero, child =>
+            beam = Engine.Build("Beam", Vector3.zero, child =>
             {
                 child.transform.SetParent(go.transform, false);
                 child.AddComponent<CapsuleCollider>();
@@ -34,7 +34,7 @@ public class PlayerTests : GameTest
         Assert.Equal(new Vector3(5f, 1f, 0f), player.transform.position);
     }
 
-    private static GameObject RigidbodyPlayer(Vector3 position) => Build("Player", position, go =>
+    private static GameObject RigidbodyPlayer(Vector3 position) => Engine.Build("Player", position, go =>
     {
         go.layer = LayerMask.NameToLayer("Player");
         go.AddComponent<Rigidbody>();
@@ -46,7 +46,7 @@ public class PlayerTests : GameTest
     [Fact]
     public void ALaserTaggedColliderRespawnsTheRigidbodyPlayer()
     {
-        Build("Laser", new Vector3(0f, 1f, 3f), go => { go.tag = "Laser"; go.AddComponent<BoxCollider>(); });
+        Engine.Build("Laser", new Vector3(0f, 1f, 3f), go => { go.tag = "Laser"; go.AddComponent<BoxCollider>(); });
         GameObject player = RigidbodyPlayer(new Vector3(0f, 1f, 0f));
         Engine.Step();
 
@@ -92,9 +92,9 @@ public class PlayerTests : GameTest
             controller = go.GetComponent<CharacterController>();
             controller.center = new Vector3(0f, 1f, 0f);
             input = go.AddComponent<StarterAssetsInputs>();
-            cameraTarget = Build("Camera Target", new Vector3(0f, 1.6f, 0f));
+            cameraTarget = Engine.Build("Camera Target", new Vector3(0f, 1.6f, 0f));
             cameraTarget.transform.SetParent(go.transform);
-            model = Build("Model", Vector3.zero);
+            model = Engine.Build("Model", Vector3.zero);
             mover = Add<FirstPersonController>(go, "CinemachineCameraTarget", cameraTarget);
             Add<CrouchAndSlide>(go, "playerModel", model.transform);
         });
@@ -113,7 +113,7 @@ public class PlayerTests : GameTest
         Assert.Equal(0.45f, model.transform.localScale.y);
         Assert.InRange(cameraTarget.transform.localPosition.y, 0.99f, 1.01f);
 
-        GameObject ceiling = Build("Ceiling", new Vector3(0f, 1.7f, 0f), go => Box(go, new Vector3(4f, 1f, 4f)));
+        GameObject ceiling = Engine.Build("Ceiling", new Vector3(0f, 1.7f, 0f), go => Box(go, new Vector3(4f, 1f, 4f)));
         input.crouch = false;
         Engine.Run(0.5f);
         Assert.Equal(0.9f, controller.height);
@@ -151,8 +151,8 @@ public class PlayerTests : GameTest
     [Fact]
     public void MouseLookTurnsTheBodyAndClampsThePitch()
     {
-        GameObject body = Build("Body", Vector3.zero);
-        GameObject head = Build("Head", Vector3.zero, go =>
+        GameObject body = Engine.Build("Body", Vector3.zero);
+        GameObject head = Engine.Build("Head", Vector3.zero, go =>
         {
             go.transform.SetParent(body.transform);
             Add<MouseLook>(go, "playerBody", body.transform);
@@ -169,8 +169,8 @@ public class PlayerTests : GameTest
     [Fact]
     public void ThePlayerPushesOnlyBodiesOnThePushLayers()
     {
-        GameObject crate = Build("Crate", new Vector3(-0.5f, 1f, 1.5f), go => { go.AddComponent<Rigidbody>(); go.AddComponent<BoxCollider>(); });
-        GameObject anvil = Build("Anvil", new Vector3(0.5f, 1f, 1.5f), go => { go.layer = 9; go.AddComponent<Rigidbody>(); go.AddComponent<BoxCollider>(); });
+        GameObject crate = Engine.Build("Crate", new Vector3(-0.5f, 1f, 1.5f), go => { go.AddComponent<Rigidbody>(); go.AddComponent<BoxCollider>(); });
+        GameObject anvil = Engine.Build("Anvil", new Vector3(0.5f, 1f, 1.5f), go => { go.layer = 9; go.AddComponent<Rigidbody>(); go.AddComponent<BoxCollider>(); });
         Player(new Vector3(0f, 1f, 0f), go =>
         {
             go.AddComponent<StarterAssetsInputs>().move = new Vector2(0f, 1f);
@@ -186,8 +186,8 @@ public class PlayerTests : GameTest
     [Fact]
     public void TheCompassFollowsThePlayersYaw()
     {
-        GameObject player = Build("Player", Vector3.zero);
-        GameObject dial = Build("Dial", Vector3.zero, go => Add<CompassLogic>(go, "_playerTransform", player.transform));
+        GameObject player = Engine.Build("Player", Vector3.zero);
+        GameObject dial = Engine.Build("Dial", Vector3.zero, go => Add<CompassLogic>(go, "_playerTransform", player.transform));
         player.transform.rotation = Quaternion.Euler(0f, 30f, 0f);
         Engine.Step();
         Assert.Equal(120f, dial.transform.localEulerAngles.z, 3);
