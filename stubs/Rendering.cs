@@ -9,8 +9,7 @@ namespace UnityEngine
     /// <summary>A perspective camera, 60 degrees high on a 16:9 screen.</summary>
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
-        public float aspect = 16f / 9f;
+        private const float fieldOfView = 60f, aspect = 16f / 9f;
 
         public static Camera main => Engine.objects
             .Where(o => o.activeInHierarchy && o.CompareTag("MainCamera"))
