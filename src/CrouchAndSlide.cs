@@ -144,9 +144,9 @@ public class CrouchAndSlide : MonoBehaviour
             yield return null;
         }
 
-        // Restore normal speeds
-        _fpsController.SprintSpeed = defaultSprintSpeed;
-        _fpsController.MoveSpeed = defaultMoveSpeed;
+        // The slide ends crouched, so crouch speeds hold until ApplyStand restores the normal ones
+        _fpsController.SprintSpeed = crouchSpeed;
+        _fpsController.MoveSpeed = crouchSpeed;
         // The cooldown begins when the slide ends, whether it ran its full duration or stopped
         // early in the air.
         lastSlideTime = Time.time;

@@ -71,6 +71,8 @@ public class KeypadManager : MonoBehaviour
     // Makes the keypad display clear again
     public void Clear()
     {
+        if (isProcessing) return;
+
         inputCode = "";
         UpdateDisplay();
     }

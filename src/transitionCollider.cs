@@ -8,13 +8,14 @@ using UnityEngine.SceneManagement;
 public class transitionCollider : MonoBehaviour
 {
     [SerializeField] private string TransitionToScene;
+    private bool isTransitioning = false;
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.CompareTag("Player"))
+        if (other.CompareTag("Player") && !isTransitioning)
         {
-            // Re-entering the trigger during the fade starts another coroutine that also loads the
-            // scene.
+            // Only the first entry fades and loads; re-entering during the fade starts nothing.
+            isTransitioning = true;
             StartCoroutine(TransitionAndLoad());
         }
     }

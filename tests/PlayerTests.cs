@@ -137,10 +137,12 @@ public class PlayerTests : GameTest
         Engine.Step();
         Assert.Equal(12f, mover.SprintSpeed);
         Engine.Run(1.1f);
-        Assert.Equal(6f, mover.SprintSpeed);
+        Assert.Equal(0.9f, controller.height);
+        Assert.Equal(2f, mover.SprintSpeed);
 
         input.crouch = false;
         Engine.Step();
+        Assert.Equal(6f, mover.SprintSpeed);
         player.transform.position = new Vector3(0f, 0f, player.transform.position.z);
         Engine.Step();
         input.crouch = true;
