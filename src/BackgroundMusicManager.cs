@@ -69,10 +69,10 @@ public class BackgroundMusicManager : MonoBehaviour
     /// Only one fade runs at a time; a new call starts from whatever volumes the interrupted fade
     /// reached.
     /// </summary>
-    public void FadeToMix(float pauseTime, float woodsMusicTime, float institutionMusicTime, float pauseMenuMusicTime, float transitionDuration)
+    public void FadeToMix(float pauseVolume, float woodsMusicVolume, float institutionMusicVolume, float pauseMenuMusicVolume, float transitionDuration)
     {
         if (_fadeCoroutine != null) StopCoroutine(_fadeCoroutine);
-        _fadeCoroutine = StartCoroutine(FadeRoutine(pauseTime, woodsMusicTime, institutionMusicTime, pauseMenuMusicTime, transitionDuration));
+        _fadeCoroutine = StartCoroutine(FadeRoutine(pauseVolume, woodsMusicVolume, institutionMusicVolume, pauseMenuMusicVolume, transitionDuration));
     }
 
     /// <summary>

@@ -83,10 +83,10 @@ public class MainMenu : MonoBehaviour
         LockMouse();
         // Transition to Pause-Menu music state
         BackgroundMusicManager.Instance.FadeToMix(
-            pauseTime: 0.15f,               
-            woodsMusicTime: 0.02f,            
-            institutionMusicTime: 0.08f,      
-            pauseMenuMusicTime: 0.1f,         
+            pauseVolume: 0.15f,               
+            woodsMusicVolume: 0.02f,            
+            institutionMusicVolume: 0.08f,      
+            pauseMenuMusicVolume: 0.1f,         
             transitionDuration: 4f
         );
         // Move to the appropriate scene

@@ -79,10 +79,10 @@ public class PauseManager : MonoBehaviour
         // Restore normal time and transition back to main menu
         Time.timeScale = 1f;
         BackgroundMusicManager.Instance.FadeToMix(
-            pauseTime: .5f,              
-            woodsMusicTime: 0f,            
-            institutionMusicTime: 0f,      
-            pauseMenuMusicTime: 0f,         
+            pauseVolume: .5f,              
+            woodsMusicVolume: 0f,            
+            institutionMusicVolume: 0f,      
+            pauseMenuMusicVolume: 0f,         
             transitionDuration: 1.5f
         );
         // Load the main menu
