@@ -23,9 +23,7 @@ public class CompassLogic : MonoBehaviour
 
         // The 90 degree offset aligns the dial art with world axes. For a yaw of 0 the dial sits
         // at 90 degrees.
-        float newAngle = (_playerTransform.eulerAngles.y + 90);
-
-        _newRotation.z = newAngle;
+        _newRotation.z = _playerTransform.eulerAngles.y + 90;
         this.transform.localRotation = Quaternion.Euler(_newRotation);
     }
 }

@@ -117,7 +117,7 @@ public class KeypadManager : MonoBehaviour
                 else
                 {
                     // INVISIBLE STATE: We use a clear color tag to hide the glyph but keep the space.
-                    emptySlots += $"<color=#FFFFFF00>_</color> ";
+                    emptySlots += "<color=#FFFFFF00>_</color> ";
                 }
             }
             else

@@ -16,7 +16,7 @@ public class MapIconModifier : MonoBehaviour
     {
         foreach (GameObject poster in posterIcons)
         {
-            poster.gameObject.SetActive(true);
+            poster.SetActive(true);
             
         }
         // Turning off enabled does not stop OnTriggerEnter, so a later entry activates the icons
