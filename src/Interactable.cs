@@ -13,7 +13,7 @@ public abstract class Interactable : MonoBehaviour
 
     protected bool hasBeenUsed = false;
 
-    // The method Player.cs calls when you press the key
+    // The method PlayerController calls when you press the key
     public virtual void Interact()
     {
         // 1. Trigger standard UnityEvents
